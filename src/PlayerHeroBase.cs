@@ -202,11 +202,11 @@ public abstract class PlayerHeroBase : MonoBehaviour
 					Collider[] hitEnemies = Physics.OverlapSphere(upwardsAttackPoint.position, attackRange, enemyLayers);
 					foreach (Collider enemy in hitEnemies)
 					{
-						var enemyName = enemy.gameObject.GetComponent<EnemyBase>().name;
+						var enemyName = enemy.gameObject.GetComponent<BaseBase>().name;
 						if (!enemiesHitOnCurrentAttack.ContainsKey(enemyName))
 						{
 							enemiesHitOnCurrentAttack.Add(enemyName, enemy);
-							enemy.gameObject.GetComponent<EnemyBase>().Damage(currentDamageOutput);
+							enemy.gameObject.GetComponent<BaseBase>().Damage(currentDamageOutput);
 							OnEnemyHitParticles[1].GetComponent<ParticleSystem>().Play();
 							Debug.Log("We hit " + enemyName);
 						}
@@ -220,11 +220,11 @@ public abstract class PlayerHeroBase : MonoBehaviour
 					Collider[] hitEnemies = Physics.OverlapSphere(downwardsAttackPoint.position, attackRange, enemyLayers);
 					foreach (Collider enemy in hitEnemies)
 					{
-						var enemyName = enemy.gameObject.GetComponent<EnemyBase>().name;
+						var enemyName = enemy.gameObject.GetComponent<BaseBase>().name;
 						if (!enemiesHitOnCurrentAttack.ContainsKey(enemyName))
 						{
 							enemiesHitOnCurrentAttack.Add(enemyName, enemy);
-							enemy.gameObject.GetComponent<EnemyBase>().Damage(currentDamageOutput);
+							enemy.gameObject.GetComponent<BaseBase>().Damage(currentDamageOutput);
 							OnEnemyHitParticles[2].GetComponent<ParticleSystem>().Play();
 							Debug.Log("We hit " + enemyName);
 						}
@@ -262,11 +262,11 @@ public abstract class PlayerHeroBase : MonoBehaviour
 					Collider[] hitEnemies = Physics.OverlapSphere(attackPoint.position, attackRange, enemyLayers);
 					foreach (Collider enemy in hitEnemies)
 					{
-						var enemyName = enemy.gameObject.GetComponent<EnemyBase>().name;
+						var enemyName = enemy.gameObject.GetComponent<BaseBase>().name;
 						if (!enemiesHitOnCurrentAttack.ContainsKey(enemyName))
 						{
 							enemiesHitOnCurrentAttack.Add(enemyName, enemy);
-							enemy.gameObject.GetComponent<EnemyBase>().Damage(currentDamageOutput);
+							enemy.gameObject.GetComponent<BaseBase>().Damage(currentDamageOutput);
 							OnEnemyHitParticles[0].GetComponent<ParticleSystem>().Play();
 							Debug.Log("We hit " + enemyName);
 						}
@@ -280,11 +280,11 @@ public abstract class PlayerHeroBase : MonoBehaviour
 					Collider[] hitEnemies = Physics.OverlapSphere(upwardsAttackPoint.position, attackRange, enemyLayers);
 					foreach (Collider enemy in hitEnemies)
 					{
-						var enemyName = enemy.gameObject.GetComponent<EnemyBase>().name;
+						var enemyName = enemy.gameObject.GetComponent<BaseBase>().name;
 						if (!enemiesHitOnCurrentAttack.ContainsKey(enemyName))
 						{
 							enemiesHitOnCurrentAttack.Add(enemyName, enemy);
-							enemy.gameObject.GetComponent<EnemyBase>().Damage(currentDamageOutput);
+							enemy.gameObject.GetComponent<BaseBase>().Damage(currentDamageOutput);
 							OnEnemyHitParticles[1].GetComponent<ParticleSystem>().Play();
 							Debug.Log("We hit " + enemyName);
 						}
@@ -298,11 +298,11 @@ public abstract class PlayerHeroBase : MonoBehaviour
 					Collider[] hitEnemies = Physics.OverlapSphere(downwardsAttackPoint.position, attackRange, enemyLayers);
 					foreach (Collider enemy in hitEnemies)
 					{
-						var enemyName = enemy.gameObject.GetComponent<EnemyBase>().name;
+						var enemyName = enemy.gameObject.GetComponent<BaseBase>().name;
 						if (!enemiesHitOnCurrentAttack.ContainsKey(enemyName))
 						{
 							enemiesHitOnCurrentAttack.Add(enemyName, enemy);
-							enemy.gameObject.GetComponent<EnemyBase>().Damage(currentDamageOutput);
+							enemy.gameObject.GetComponent<BaseBase>().Damage(currentDamageOutput);
 							OnEnemyHitParticles[2].GetComponent<ParticleSystem>().Play();
 							Debug.Log("We hit " + enemyName);
 						}
