@@ -66,8 +66,10 @@ public static class Runner
             }
             for (int i = 0; i < frames && !Host.QuitRequested; i++)
             {
+                int loads = Host.Loads;
                 Host.SetInput(axes, buttons);
                 Host.Step();
+                if (Host.Loads != loads) Print("Loaded scene " + Host.SceneName);
             }
         }
         if (Host.QuitRequested) Print("Application.Quit");
@@ -100,6 +102,7 @@ public static class Runner
     {
         if (name == null)
         {
+            Output("Scene " + Host.SceneName + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + ", timeScale " + Time.timeScale);
             foreach (GameObject g in Host.Active())
                 Output(g.name + " " + g.transform.position + (g.transform.parent != null ? " in " + g.transform.parent.name : ""));
             return;

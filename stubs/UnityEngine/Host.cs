@@ -23,7 +23,7 @@ namespace UnityEngine
 
         public static Action<string> Log = Console.WriteLine;
         public static bool QuitRequested;
-        public static int FrameCount;
+        public static int FrameCount, Loads;
         public static string SceneName { get; private set; }
 
         public static void Layers(params string[] names) => layerNames = names;
@@ -53,6 +53,7 @@ namespace UnityEngine
             coroutines.Clear();
             Physics.touching.Clear();
             SceneName = name;
+            Loads++;
             building = true;
             scenes[name]();
             building = false;
