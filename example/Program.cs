@@ -32,6 +32,7 @@ public static class Runner
         Host.Reset();
         GameManager.GameIsPaused = false;
         Host.Log = Print;
+        lastLine = null;
         Host.Load(scene);
     }
 
