@@ -132,7 +132,7 @@ public class HeroTests : Play
     [Fact]
     public void AttacksHitTheRobotOncePerSwingWithCooldown()
     {
-        Run("BetaEnviroM", "65 Horizontal=1", "Attack", "Attack");
+        Run("BetaEnviroM", "65 Horizontal=1", "Attack", "", "Attack");
         RobotBoss robot = Find<RobotBoss>();
         Assert.Equal(80f, robot.health);
         Assert.True(Hero.OnEnemyHitParticles[0].GetComponent<ParticleSystem>().isPlaying);
@@ -144,5 +144,17 @@ public class HeroTests : Play
         Assert.True(Logged("DownAttack"));
         Assert.Equal(40f, robot.health);
         Assert.False(Logged("Exception"));
+    }
+
+    [Fact]
+    public void AnEnemyEnteringDuringTheSwingIsHit()
+    {
+        Run("BetaEnviroM", "", "Attack", "5");
+        Assert.False(Logged("We hit"));
+        Object.Instantiate(Find<RobotBoss>().rockPrefabs[0], new Vector3(1, 0.5f, 0), Quaternion.identity);
+        More("");
+        Assert.Single(output, l => l.Contains("We hit"));
+        More("10");
+        Assert.Single(output, l => l.Contains("We hit"));
     }
 }
