@@ -39,9 +39,9 @@ public class AbilityTests : Play
     public void ACatchIsNeverTheFishCaughtLast()
     {
         Run("BetaEnviro", "");
-        for (int i = 0; i < 8; i++) More("AbilityA", "250", "send Hitbox Damage 1", "AbilityA", "60");
+        for (int i = 0; i < 20; i++) More("AbilityA", "250", "AbilityA", "60");
         string[] caught = output.Where(l => l.Contains("Caught a")).Select(l => l.Split(' ')[3]).ToArray();
-        Assert.True(caught.Length >= 6);
+        Assert.True(caught.Length >= 15);
         Assert.True(caught.Distinct().Count() > 2);
         for (int i = 1; i < caught.Length; i++) Assert.NotEqual(caught[i - 1], caught[i]);
     }

@@ -90,10 +90,10 @@ public class HeroTests : Play
         Run("BetaEnviro", "Jump", "20", "Jump");
         int frames = 0;
         while (!(bool)Field(Movement, "isGrounded")) { More(""); frames++; }
-        foreach (int early in new[] { 1, 5 })
+        foreach (int early in new[] { 2, 5 })
         {
             Run("BetaEnviro", "Jump", "20", "Jump", frames - early + "", "Jump", "3");
-            Assert.Equal(early == 1, Vy > 0);
+            Assert.Equal(early == 2, Vy > 0);
         }
     }
 

@@ -45,11 +45,15 @@ public class LevelTests : Play
     [Fact]
     public void WormFollowsItsPathWithTheBodyTrailing()
     {
-        Run("BetaEnviro", "100");
+        Run("BetaEnviro");
+        while (!Logged(" Path")) More("");
         WormBoss worm = Find<WormBoss>();
+        Vector3 start = worm.paths[output.First(l => l.Contains(" Path")).Last() - '1'][0];
+        Assert.All(worm.bodyParts, part => Assert.True(Vector3.Distance(part.position, start) < 0.1f));
+        More("100");
         Vector3 head = worm.bodyParts[0].position, tail = worm.bodyParts[4].position;
         Assert.NotEqual(new Vector3(18, 4, 0), head);
-        Assert.True(Vector3.Distance(head, tail) > 0.1f);
+        Assert.True(Vector3.Distance(head, tail) > 0.1f && Vector3.Distance(tail, start) > 0.5f);
         for (int i = 1; i < 5; i++)
             Assert.True(Vector3.Distance(head, worm.bodyParts[i].position) >= Vector3.Distance(head, worm.bodyParts[i - 1].position));
     }
