@@ -244,7 +244,7 @@ public class WormBoss : BossBase
     IEnumerator Death()
     {
         //make the boss disappear
-        for(int i = 0; i < bodyParts.Count - 1; i++)
+        for(int i = 0; i < bodyParts.Count; i++)
         {
             bodyParts[i].gameObject.GetComponent<BoxCollider>().enabled = false;
         }

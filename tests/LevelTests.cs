@@ -77,7 +77,7 @@ public class LevelTests : Play
         Run("BetaEnviro", "", "send WormPart3 Damage 100", "2");
         WormBoss worm = Find<WormBoss>();
         Assert.Equal(0f, worm.health);
-        Assert.False(worm.bodyParts[0].GetComponent<BoxCollider>().enabled);
+        Assert.All(worm.bodyParts, part => Assert.False(part.GetComponent<BoxCollider>().enabled));
         Assert.True(worm.bodyParts[0].GetComponent<MeshRenderer>().material.color.r < 1f);
         Assert.False(Gm.winUI.activeSelf);
         More("100");
