@@ -161,7 +161,6 @@ namespace UnityEngine
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         public override bool Equals(object o) => o is Quaternion q && q == this;
         public override int GetHashCode() => 0;
-        public override string ToString() => eulerAngles.ToString();
     }
 
     public struct Matrix4x4
@@ -181,8 +180,8 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float width, height;
-        public Rect(float width, float height) { this.width = width; this.height = height; }
+        public float width;
+        public Rect(float width) { this.width = width; }
     }
 
     public static class Mathf
