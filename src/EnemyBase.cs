@@ -14,8 +14,7 @@ public abstract class EnemyBase : BaseBase
         Debug.Log(other.gameObject.name);
         if (other.gameObject.tag == "Player")
         {
-            // Touching the player always deals 1 damage, whatever contactDamage is set to.
-            other.gameObject.GetComponent<PlayerHeroBase>().Damage(1);
+            other.gameObject.GetComponent<PlayerHeroBase>().Damage(contactDamage);
         }
     }
 }

@@ -95,9 +95,10 @@ public class GameManager : MonoBehaviour
         GameIsPaused = true;
     }
     public void Restart() {
-        // Time scale is reset here because the lose screen and pause set it to 0.
+        // Time scale and the paused flag are reset here because the lose screen and pause set them.
         SceneManager.LoadScene(level);
         Time.timeScale = 1f;
+        GameIsPaused = false;
     }
     public void RedrawHeroHealth()
     {

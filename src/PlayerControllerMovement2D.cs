@@ -158,11 +158,19 @@ public class PlayerControllerMovement2D : PlayerControllerMovementBase
     {
         if (collider.tag == "Platform")
         {
-            // Touching a platform trigger turns off the controller's collision detection, and
-            // nothing here turns it back on.
+            // Touching a platform trigger turns off the controller's collision detection until
+            // the player leaves it.
             controller.detectCollisions = false;
         }
         Debug.Log("Hi");
+    }
+
+    protected void OnTriggerExit(Collider collider)
+    {
+        if (collider.tag == "Platform")
+        {
+            controller.detectCollisions = true;
+        }
     }
 
     //used for ensuring player stays on 2d plane

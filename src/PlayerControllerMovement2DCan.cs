@@ -10,6 +10,7 @@ public class PlayerControllerMovement2DCan : PlayerControllerMovement2D
     protected float dashTime;
     protected float baseDashSpeed;
     protected float currentDashSpeed;
+    protected int speedBuffs;
     public GameObject speedParticles;
 
 
@@ -118,17 +119,20 @@ public class PlayerControllerMovement2DCan : PlayerControllerMovement2D
         speedParticles.SetActive(true);
 
         // Casting to int truncates: base speed 5 becomes 7, not 7.5.
+        speedBuffs++;
         currentPlayerSpeed = (int)(basePlayerSpeed * 1.5f);
         currentDashSpeed = (int)(baseDashSpeed * 1.2f);
 
         Debug.Log("Speed increased to " + currentPlayerSpeed.ToString() + "!");
-        // The buff lasts 8 seconds, then both speeds return to their base values.
+        // The buff lasts 8 seconds, then both speeds return to their base values unless a later
+        // buff is still running.
         while (currentTime < buffLength + startTime)
         {
             currentTime = Time.time;
             yield return null;
         }
         
+        if (--speedBuffs > 0) yield break;
         currentPlayerSpeed = basePlayerSpeed;
         currentDashSpeed = baseDashSpeed;
         speedParticles.SetActive(false);

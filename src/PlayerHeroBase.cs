@@ -139,7 +139,7 @@ public abstract class PlayerHeroBase : MonoBehaviour
 			{
 				if (Input.GetAxis("Vertical") > 0.5f)
 				{
-					anim.SetTrigger("attack");
+					anim.SetTrigger("upAttack");
 					Debug.Log("CrouchUpAttack");
 					attackAnimationTimeLeft = upAttackAnimationTime;
 					attackType = AttackType.Upwards;

@@ -28,6 +28,7 @@ public class PlayerHeroCan : PlayerHeroBase
 
 	protected bool attackBuffed;
 	protected bool speedBuffed;
+	protected int attackBuffs;
 
 	protected override void Start()
 	{
@@ -270,8 +271,9 @@ public class PlayerHeroCan : PlayerHeroBase
 		float buffLength = 8.0f; // 8 seconds;
 
 		attackParticles.SetActive(true);
-		// Example: base 20 gives 30. The buff does not stack; a second buff resets damage to base
-		// when the first one's 8 s end.
+		// Example: base 20 gives 30. The buff does not stack; only the last buff to end resets
+		// damage to base.
+		attackBuffs++;
 		currentDamageOutput = (int)(baseDamageOutput * 1.5f);
 		Debug.Log("Damage increased to " + currentDamageOutput.ToString() + "!");
 		while (currentTime < buffLength + startTime)
@@ -279,6 +281,7 @@ public class PlayerHeroCan : PlayerHeroBase
 			currentTime = Time.time;
 			yield return null;
         }
+		if (--attackBuffs > 0) yield break;
 		currentDamageOutput = baseDamageOutput;
 		attackParticles.SetActive(false);
 		Debug.Log("Attack Buff Ended, Damage reduced to " + currentDamageOutput.ToString() + "!");

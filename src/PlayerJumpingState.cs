@@ -66,7 +66,7 @@ public class PlayerJumpingState : PlayerBaseState
         // jump higher by holding down the spacebar longer
         if (ctx.HoldJump) {
             // if player is still holding down the jump button
-            if (Input.GetButton("Jump")) {
+            if (jumpButtonHeld && Input.GetButton("Jump")) {
                 // if the amount of time to hold down has not been elapsed, keep adding to the y-velocity while lateral is unaffected
                 if (ctx.JumpHoldTimeCounter > 0) {
                     // lateral stays the same at the start of the jump

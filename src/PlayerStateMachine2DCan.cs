@@ -15,6 +15,8 @@ public class PlayerStateMachine2DCan : PlayerStateMachine2D
     protected FishType lastFish;
     protected bool attackBuffed;
     protected bool speedBuffed;
+    protected int attackBuffs;
+    protected int speedBuffs;
 
     [SerializeField]
     protected float dashSpeed = 20f;
@@ -221,6 +223,7 @@ public class PlayerStateMachine2DCan : PlayerStateMachine2D
         float buffLength = 8f;
 
         // The integer cast truncates: a base of 15 gives 22, not 22.5.
+        attackBuffs++;
         currentDamageOutput = (int)(baseDamageOutput * 1.5f);
         Debug.Log("Damage increased to " + currentDamageOutput.ToString() + "!");
 
@@ -230,6 +233,8 @@ public class PlayerStateMachine2DCan : PlayerStateMachine2D
             yield return null;
         }
 
+        // A buff eaten later is still running, so only the last one to end restores the base.
+        if (--attackBuffs > 0) yield break;
         currentDamageOutput = baseDamageOutput;
         Debug.Log("Attack Buff Ended, Damage reduced to " + currentDamageOutput.ToString() + "!");
     }
@@ -240,8 +245,8 @@ public class PlayerStateMachine2DCan : PlayerStateMachine2D
         float currentTime = Time.time;
         float buffLength = 8f;
 
-        // Starting a second buff before the first ends resets the value early when the first one
-        // finishes, since each restores the base value.
+        // Only the last buff to end restores the base values, so a second buff lasts its full length.
+        speedBuffs++;
         currentPlayerSpeed = (int)(basePlayerSpeed * 1.5f);
         currentDashSpeed = (int)(baseDashSpeed * 1.2f);
         Debug.Log("Speed increased to " + currentPlayerSpeed.ToString() + "!");
@@ -252,6 +257,7 @@ public class PlayerStateMachine2DCan : PlayerStateMachine2D
             yield return null;
         }
 
+        if (--speedBuffs > 0) yield break;
         currentPlayerSpeed = basePlayerSpeed;
         currentDashSpeed = baseDashSpeed;
         Debug.Log("Speed Buff Ended, Speed returned to " + currentPlayerSpeed.ToString() + "!");

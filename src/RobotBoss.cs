@@ -111,9 +111,8 @@ public class RobotBoss : BossBase
             transform.rotation = Quaternion.Euler(0, 180, 0);
             rotationScaler = 1;
         }
-        // Stops within 0.5 units of the target x. At 14 units per second a large frame step could
-        // jump past that window.
-        while (Mathf.Abs(newPos.x - transform.position.x) > 0.5f)
+        // Stops within 0.5 units of the target x, or once a large frame step has passed it.
+        while ((newPos.x - transform.position.x) * rotationScaler > 0.5f)
         {
             transform.position = transform.position + speed * rotationScaler * Time.deltaTime * new Vector3(1, 0, 0);
             yield return null;

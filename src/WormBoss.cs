@@ -206,9 +206,9 @@ public class WormBoss : BossBase
                 }
             }
 
-            // Spikes appear every randomAttckInterval seconds beneath the player at ground height,
-            // offset down by spikeDistanceScaler.
-            if(Time.time - lastAttackTime > randomAttckInterval)
+            // Spikes appear after a random interval of up to randomAttckInterval seconds beneath the
+            // player at ground height, offset down by spikeDistanceScaler.
+            if(Time.time - lastAttackTime > attackInterval)
             {
                 Debug.Log("Spiked!");
                 lastAttackTime = Time.time;

@@ -68,7 +68,7 @@ public class LevelTests : Play
         Assert.True(worm.bodyParts[0].position.x < worm.bodyParts[3].position.x);
         More("100");
         Assert.True(Logged("Spiked!"));
-        Assert.Equal(1, Count("Spike(Clone)"));
+        Assert.True(Count("Spike(Clone)") > 0);
     }
 
     [Fact]
@@ -98,6 +98,10 @@ public class LevelTests : Play
             swung |= Count("Slash(Clone)") > 0;
         }
         Assert.True(charged && quaked && swung);
+        Run("BetaEnviroM");
+        Time.timeScale = 10;
+        More("300");
+        Assert.InRange(Find<RobotBoss>().transform.position.x, 1f, 15f);
     }
 
     [Fact]
