@@ -47,12 +47,12 @@ public class StateMachineTests : Play
         float tap = Hero.transform.position.y;
         Run("StateMachine", "", "9 Jump");
         Assert.True(Hero.transform.position.y > tap + 0.1f);
-        Run("StateMachine", "", "Jump", "", "3 Jump", "4");
-        Assert.Equal(tap, Hero.transform.position.y, 3);
         More("", "Jump");
         Assert.Equal(0, Hero.ExtraJumpsLeft);
         More("150");
         Assert.Equal(1, Hero.ExtraJumpsLeft);
+        Run("StateMachine", "", "Jump", "", "3 Jump", "4");
+        Assert.Equal(tap, Hero.transform.position.y, 3);
     }
 
     [Fact]
